@@ -182,8 +182,11 @@ namespace UnityEngine {
                 behaviour.Call("Update");
             }
             // earliest due invoke first; each one may cancel or add others
-            while (invokes.Any(invoke => invoke.due <= now + 1e-6)) {
-                var due = invokes.Where(invoke => invoke.due <= now + 1e-6).MinBy(invoke => invoke.due);
+            while (invokes.Count > 0) {
+                var due = invokes.MinBy(invoke => invoke.due);
+                if (due.due > now + 1e-6) {
+                    break;
+                }
                 invokes.Remove(due);
                 if (due.rate > 0.0f) {
                     invokes.Add((due.behaviour, due.method, due.due + due.rate, due.rate));
