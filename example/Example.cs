@@ -40,9 +40,8 @@ public static class Example {
         bullet.AddComponent<Rigidbody>();
         GameObject.scene.Remove(bullet);
 
-        // the droid's own object is its green sphere, at its upper-left point
+        // the droid's own object is its green sphere; it places itself
         Droid = new GameObject("TrainingDroid", "GreenSphere");
-        Droid.transform.position = new Vector3(-12, 6, 20);
         GiveClips(Droid.AddComponent<TrainingDroidBehavior>()).laserBullet = bullet;
     }
 

@@ -66,6 +66,8 @@ public class LightsaberBehavior : MonoBehaviour {
         if (!this.isShown) {
             this.isShown = true;
 
+            // a hide still pending from H must not hide the shown hilt
+            this.CancelInvoke("HideHilt");
             this.ShowHilt();
             this.On();
         }

@@ -54,6 +54,8 @@ public class TrainingDroidBehavior : MonoBehaviour {
         
         // start the droid at one of the current positions,
         // so the rest of the elements work properly
+        // (Move returns early here, as the index already defaults to 0)
+        this.transform.position = this.positions[0];
         this.Move(0);
         
         // slow at first, then speed up the actions
