@@ -162,13 +162,12 @@ public class LightsaberBehavior : MonoBehaviour {
         // both branches.
         if (this.isShown && this.bladesShown) {
             // check for swing sound effect
+            // The sum must pass 90 strictly: at 22.5 per key press, the fifth press in one
+            // direction (112.5) triggers a sound, not the fourth (90). A press the other way
+            // cancels one step.
             if (this.runningRotation > this.rotateThreshold || this.runningRotation < -this.rotateThreshold) {
                 // Play A Random Sound Effect
-                int clipIndex = UnityEngine.Random.Range(1, 6);
-                // The sum must pass 90 strictly: at 22.5 per key press, the fifth press in one
-                // direction (112.5) triggers a sound, not the fourth (90). A press the other way
-                // cancels one step.
-                switch (clipIndex) {
+                switch (Random.Range(1, 6)) {
                     case 1:
                         audio.clip = this.Saberswing1;
                         break;
