@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job of shared/jobs.md with its rules, through the example's scene. The scene and the
+/// One test for each job, with its rules, through the example's scene. The scene and the
 /// console are shared, so the tests sit in one class and run one at a time.
 /// </summary>
 public class JobTests {
